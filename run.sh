@@ -19,11 +19,14 @@ stop() {
 start() {
     stop
     dotnet build src/APMENU.csproj -c Release -o build --nologo -v q
+    npm ci --silent --no-audit --no-fund
     rm -rf "$SITE"
-    mkdir -p "$SITE/bin" "$SITE/DesktopModules/APMENU"
+    mkdir -p "$SITE/bin" "$SITE/DesktopModules/APMENU/JS"
     cp -r example/. "$SITE/"
     cp build/APMENU.dll build/DotNetNuke.dll "$SITE/bin/"
-    cp -r src/APMENU.ascx "$SITE/DesktopModules/APMENU/"
+    cp -r src/APMENU.ascx src/App_LocalResources src/JS "$SITE/DesktopModules/APMENU/"
+    cp node_modules/jquery/dist/jquery.min.js node_modules/jquery-ui-dist/jquery-ui.min.js \
+       node_modules/jquery.easing/jquery.easing.js "$SITE/DesktopModules/APMENU/JS/"
     cat > "$SITE/nginx.conf" <<CONF
 user root;
 pid $SITE/nginx.pid;

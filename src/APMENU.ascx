@@ -3,6 +3,13 @@
 <asp:PlaceHolder ID="phScriptLib" runat="server" />
 <asp:PlaceHolder ID="phScripts" runat="server" />
 <asp:Panel ID="plAccordion" runat="server" Visible="false">
+<script type="text/javascript">
+jQuery(function ($) {
+    var items = $("#<%= MenuName %>_ul > li"), animation = "<%= AccordionAnimation %>";
+    $("#<%= MenuName %>_ul").accordion({ header: "> li > a.head", event: "<%= AccordionEvent %>", heightStyle: "content", collapsible: true,
+        active: items.index(items.filter(".current")) >= 0 ? items.index(items.filter(".current")) : false, animate: animation == "slide" ? {} : animation });
+});
+</script>
 </asp:Panel>
 <asp:Panel ID="plDropdownMenu" runat="server" Visible="false">
 <script type="text/javascript">
