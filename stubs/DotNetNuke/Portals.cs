@@ -51,7 +51,7 @@ namespace DotNetNuke.Entities.Portals
                 tab.DisableLink = (bool?)page.Attribute("disablelink") ?? false;
                 tab.AuthorizedRoles = (string)page.Attribute("roles") ?? "All Users";
                 tab.IconFile = (string)page.Attribute("icon") ?? "";
-                tab.HasChildren = page.Elements("page").GetEnumerator().MoveNext();
+                tab.HasChildren = page.Element("page") != null;
                 tab.FullUrl = VirtualPathUtility.ToAbsolute("~/Default.aspx") + "?tabid=" + tab.TabID;
                 tab.SkinPath = skinPath;
                 DesktopTabs.Add(tab);
