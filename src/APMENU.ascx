@@ -5,9 +5,9 @@
 <asp:Panel ID="plAccordion" runat="server" Visible="false">
 <script type="text/javascript">
 jQuery(function ($) {
-    var items = $("#<%= MenuName %>_ul > li"), animation = "<%= AccordionAnimation %>";
+    var items = $("#<%= MenuName %>_ul > li"), current = items.index(items.filter(".current")), animation = "<%= AccordionAnimation %>";
     $("#<%= MenuName %>_ul").accordion({ header: "> li > a.head", event: "<%= AccordionEvent %>", heightStyle: "content", collapsible: true,
-        active: items.index(items.filter(".current")) >= 0 ? items.index(items.filter(".current")) : false, animate: animation == "slide" ? {} : animation });
+        active: current >= 0 ? current : false, animate: animation == "slide" ? {} : animation });
 });
 </script>
 </asp:Panel>

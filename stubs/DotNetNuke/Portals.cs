@@ -1,6 +1,5 @@
 // Stand-in for DotNetNuke: the portal's settings, built once per request from the site's pages file
 // (~/App_Data/pages.xml) as DotNetNuke builds them from its database.
-using System;
 using System.Collections;
 using System.Web;
 using System.Xml.Linq;
