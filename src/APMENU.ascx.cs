@@ -918,7 +918,7 @@ namespace APMENU
             try
             {
                 string url = Request.Url.ToString().ToLower();
-                url = url.Substring(0, url.IndexOf("default.aspx"));
+                url = url.IndexOf("default.aspx") >= 0 ? url.Substring(0, url.IndexOf("default.aspx")) : url;
                 // Head literals go into the page control with id "CSS". Easing and menupublic go
                 // into phScriptLib inside this control.
                 Control Head = (Control)Page.FindControl("CSS");
@@ -1256,12 +1256,10 @@ namespace APMENU
             }
             catch (Exception exc)
             {
-                // Any exception above is written as text into phScripts instead of propagating.
-                // Anything added before the failure stays, and the menu markup from Page_Load is
-                // still rendered.
-                Literal ltContent = new Literal();
-                ltContent.Text = exc.ToString();
-                phScripts.Controls.Add(ltContent);
+                // Any exception above is logged and the visitor sees only a short notice instead of
+                // its details. Anything added before the failure stays, and the menu markup from
+                // Page_Load is still rendered.
+                DotNetNuke.Services.Exceptions.Exceptions.ProcessModuleLoadException(this, exc);
             }
 
 

@@ -56,10 +56,17 @@ namespace APMENU.Tests
         }
 
         [Fact]
-        public void ErrorInAddJsIsWrittenIntoThePageAndTheMenuStillRenders()
+        public void ScriptsAreAddedWhenTheUrlHasNoDefaultPage()
+        {
+            Assert.Contains("JS/menupublic.js", Site.Get("friendly/Home.aspx", 1, ""));
+        }
+
+        [Fact]
+        public void ErrorInAddJsShowsANoticeWithoutItsDetailsAndTheMenuStillRenders()
         {
             string html = Site.Get("nohead", 1, false, "");
-            Assert.Contains("System.NullReferenceException", html);
+            Assert.Contains("currently unavailable", html);
+            Assert.DoesNotContain("Exception", html);
             Assert.Contains("<span >Guests</span>", html);
         }
     }

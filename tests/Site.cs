@@ -5,8 +5,9 @@ using System.Net;
 namespace APMENU.Tests
 {
     /// <summary>
-    /// Each case is a page t/[folder]/Default.aspx of the served site that declares the skin object
-    /// with the attributes under test, fetched over HTTP for page tabid.
+    /// Each case is a page t/[folder]/Default.aspx (or t/[folder], where it names an .aspx page) of the
+    /// served site that declares the skin object with the attributes under test, fetched over HTTP
+    /// for page tabid.
     /// </summary>
     public static class Site
     {
@@ -18,9 +19,9 @@ namespace APMENU.Tests
             {
                 page += "<dnn:APMENU runat=\"server\" " + menu + " />\n";
             }
-            string dir = Path.Combine(Environment.GetEnvironmentVariable("SITE"), "t", folder);
-            Directory.CreateDirectory(dir);
-            string file = Path.Combine(dir, "Default.aspx");
+            string path = folder.EndsWith(".aspx") ? folder : folder + "/Default.aspx";
+            string file = Path.Combine(Environment.GetEnvironmentVariable("SITE"), "t", path);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
             page += "</form></body></html>";
             if (!File.Exists(file) || File.ReadAllText(file) != page)
             {
@@ -28,7 +29,7 @@ namespace APMENU.Tests
             }
             using (WebClient client = new WebClient())
             {
-                return client.DownloadString("http://127.0.0.1:" + Environment.GetEnvironmentVariable("PORT") + "/t/" + folder + "/Default.aspx?tabid=" + tabid);
+                return client.DownloadString("http://127.0.0.1:" + Environment.GetEnvironmentVariable("PORT") + "/t/" + path + "?tabid=" + tabid);
             }
         }
 

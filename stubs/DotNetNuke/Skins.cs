@@ -1,5 +1,6 @@
-// Stand-in for DotNetNuke: the base of a skin object, the role check, the resource look-up and the
-// module look-up (the example portal has no modules).
+// Stand-in for DotNetNuke: the base of a skin object, the role check, the resource look-up, the
+// module look-up (the example portal has no modules) and the handling of a control's error.
+using System;
 using System.Threading;
 using System.Web;
 using System.Web.UI;
@@ -76,6 +77,18 @@ namespace DotNetNuke.Entities.Modules
         public ModuleInfo GetModuleByDefinition(int portalId, string friendlyName)
         {
             return null;
+        }
+    }
+}
+
+namespace DotNetNuke.Services.Exceptions
+{
+    public static class Exceptions
+    {
+        public static void ProcessModuleLoadException(Control ctrl, Exception exc)
+        {
+            Console.Error.WriteLine(exc);
+            ctrl.Controls.Add(new LiteralControl("<div class=\"dnnFormMessage dnnFormError\">Error: this part of the page is currently unavailable.</div>"));
         }
     }
 }
