@@ -544,7 +544,7 @@ namespace APMENU
                 if (tc.GetTab(nexttab).IsVisible == false)
                 {
                     ischeck = false;
-                    if ((tc.GetTab(nexttab).ParentId == -1))
+                    if (tc.GetTab(nexttab).ParentId == -1)
                     {
                         break;
                     }
@@ -556,7 +556,7 @@ namespace APMENU
                 }
                 else
                 {
-                    if ((tc.GetTab(nexttab).ParentId == -1))
+                    if (tc.GetTab(nexttab).ParentId == -1)
                     {
                         break;
                     }
@@ -580,7 +580,7 @@ namespace APMENU
             int nexttab = intabid;
             while (tc.GetTab(nexttab) != null)
             {
-                if ((tc.GetTab(nexttab).ParentId != -1))
+                if (tc.GetTab(nexttab).ParentId != -1)
                 {
                     nexttab = tc.GetTab(nexttab).ParentId;
                     intlevel = intlevel + 1;
@@ -679,7 +679,7 @@ namespace APMENU
         /// </summary>
         private string IsHasChildMenu(DotNetNuke.Entities.Tabs.TabInfo tabinfo, bool isChildVisible, string type)
         {
-            if ((tabinfo.HasChildren) && isChildVisible)
+            if (tabinfo.HasChildren && isChildVisible)
             {
                 return type;
             }
@@ -921,7 +921,7 @@ namespace APMENU
                 url = url.IndexOf("default.aspx") >= 0 ? url.Substring(0, url.IndexOf("default.aspx")) : url;
                 // Head literals go into the page control with id "CSS". Easing and menupublic go
                 // into phScriptLib inside this control.
-                Control Head = (Control)Page.FindControl("CSS");
+                Control Head = Page.FindControl("CSS");
                 #region "Jquery"
                 // The version with its dots removed is read as a number. For example, "5.6.1"
                 // becomes 561, which is below 600, so the bundled jQuery is added. "6.0.0" gives
@@ -934,7 +934,7 @@ namespace APMENU
                     if (HttpContext.Current.Items["GalroVo_jquery"] == null && HttpContext.Current.Items["jquery_registered"] == null)
                     {
                         Literal JQ = new Literal();
-                        JQ.Text = ("\r\n<script type=\"text/javascript\" src=\"" + ResolveUrl("~/DesktopModules/APMENU/JS/jquery.min.js") + "\"></script>\r\n");
+                        JQ.Text = "\r\n<script type=\"text/javascript\" src=\"" + ResolveUrl("~/DesktopModules/APMENU/JS/jquery.min.js") + "\"></script>\r\n";
                         HttpContext.Current.Items.Add("GalroVo_jquery", "true");
                         HttpContext.Current.Items.Add("jquery_registered", "true");
                         Head.Controls.Add(JQ);
@@ -946,7 +946,7 @@ namespace APMENU
                 if (HttpContext.Current.Items["GalroVo_ViewPort"] == null)
                 {
                     Literal ViewPort = new Literal();
-                    ViewPort.Text = ("\r\n<meta name=\"viewport\" content=\"initial-scale=1.0,width=device-width\" />\r\n");
+                    ViewPort.Text = "\r\n<meta name=\"viewport\" content=\"initial-scale=1.0,width=device-width\" />\r\n";
                     HttpContext.Current.Items.Add("GalroVo_ViewPort", "true");
                     Head.Controls.Add(ViewPort);
                 }
@@ -956,7 +956,7 @@ namespace APMENU
                 if (UseBootstrap && HttpContext.Current.Items["GalroVo_Bootstrap"] == null)
                 {
                     Literal Boot = new Literal();
-                    Boot.Text = ("\r\n<meta http-equiv=\"X-UA-Compatible\" content=\"IE=edge\">");
+                    Boot.Text = "\r\n<meta http-equiv=\"X-UA-Compatible\" content=\"IE=edge\">";
                     // An empty bootstrapcss loads the stylesheet from a public CDN. Otherwise the
                     // value is appended to the skin path: SkinPath ".../Skins/Blue/" plus
                     // "css/bootstrap.css".
@@ -983,7 +983,7 @@ namespace APMENU
                 {
                     if (HttpContext.Current.Items["GalroVo_jqueryui"] == null)
                     {
-                        Page.ClientScript.RegisterClientScriptBlock(base.GetType(), "GalroVo_jQueryUI", "<script src=\"" + ResolveUrl("~/DesktopModules/APMENU/JS/jquery-ui.min.js") + "\" type=\"text/javascript\"></script>");
+                        Page.ClientScript.RegisterClientScriptBlock(GetType(), "GalroVo_jQueryUI", "<script src=\"" + ResolveUrl("~/DesktopModules/APMENU/JS/jquery-ui.min.js") + "\" type=\"text/javascript\"></script>");
                         HttpContext.Current.Items.Add("GalroVo_jqueryui", "true");
                     }
                 }
@@ -993,7 +993,7 @@ namespace APMENU
                 if (HttpContext.Current.Items["GalroVo_easing"] == null)
                 {
                     Literal Easing = new Literal();
-                    Easing.Text = ("\r\n<script type=\"text/javascript\" src=\"" + ResolveUrl("~/DesktopModules/APMENU/JS/jquery.easing.js") + "\"></script>\r\n");
+                    Easing.Text = "\r\n<script type=\"text/javascript\" src=\"" + ResolveUrl("~/DesktopModules/APMENU/JS/jquery.easing.js") + "\"></script>\r\n";
                     HttpContext.Current.Items.Add("GalroVo_easing", "true");
                     phScriptLib.Controls.Add(Easing);
                 }
@@ -1025,7 +1025,7 @@ namespace APMENU
                 if (Head != null && HttpContext.Current.Items["GalroVo_menupublic"] == null)
                 {
                     Literal MenuPublic = new Literal();
-                    MenuPublic.Text = ("\r\n<script type=\"text/javascript\" src='" + ResolveUrl("~/DesktopModules/APMENU/JS/menupublic.js") + "'></script>\r\n");
+                    MenuPublic.Text = "\r\n<script type=\"text/javascript\" src='" + ResolveUrl("~/DesktopModules/APMENU/JS/menupublic.js") + "'></script>\r\n";
                     HttpContext.Current.Items.Add("GalroVo_menupublic", "true");
                     phScriptLib.Controls.Add(MenuPublic);
                 }
