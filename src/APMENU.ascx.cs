@@ -600,24 +600,22 @@ namespace APMENU
         /// </summary>
         private bool HasParentId(int ActiveTabId, int LevelParentId)
         {
+            int nexttab = ActiveTabId;
+            while (true)
             {
-                int nexttab = ActiveTabId;
-                while (true)
+                if (nexttab == LevelParentId)
                 {
-                    if (nexttab == LevelParentId)
+                    return true;
+                }
+                else
+                {
+                    if (nexttab == -1)
                     {
-                        return true;
+                        return false;
                     }
                     else
                     {
-                        if (nexttab == -1)
-                        {
-                            return false;
-                        }
-                        else
-                        {
-                            nexttab = tc.GetTab(nexttab).ParentId;
-                        }
+                        nexttab = tc.GetTab(nexttab).ParentId;
                     }
                 }
             }
@@ -646,28 +644,26 @@ namespace APMENU
         /// </summary>
         private bool ShowLevel(int tablevel, int ParentId)
         {
+            if (Convert.ToInt32(PageLevel) == 0) //root
             {
-                if (Convert.ToInt32(PageLevel) == 0) //root
+                if (tablevel == 0)
                 {
-                    if (tablevel == 0)
-                    {
-                        return true;
-                    }
-                    else
-                    {
-                        return false;
-                    }
+                    return true;
                 }
-                else //other
+                else
                 {
-                    if (tablevel == Convert.ToInt32(PageLevel) && HasParentId(PortalSettings.ActiveTab.TabID, ParentId))
-                    {
-                        return true;
-                    }
-                    else
-                    {
-                        return false;
-                    }
+                    return false;
+                }
+            }
+            else //other
+            {
+                if (tablevel == Convert.ToInt32(PageLevel) && HasParentId(PortalSettings.ActiveTab.TabID, ParentId))
+                {
+                    return true;
+                }
+                else
+                {
+                    return false;
                 }
             }
         }
