@@ -413,7 +413,7 @@ namespace APMENU
                     if ((!IsCurrentChildMode && (ShowLevel(GetTabLevel(objTab.TabID), objTab.ParentId))) || (IsCurrentChildMode && (objTab.ParentId == PortalSettings.ActiveTab.TabID)))
                     {
                         bool isChildVisible = false;
-                        DotNetNuke.Entities.Tabs.TabInfo TabInfoChild = new DotNetNuke.Entities.Tabs.TabInfo();
+                        DotNetNuke.Entities.Tabs.TabInfo TabInfoChild;
                         // Looks for one visible child, checking only IsVisible and ParentId; the
                         // first match ends the scan.
                         for (int j = 0; j < rootTabArray.Count; j++)
@@ -498,7 +498,7 @@ namespace APMENU
                     }
                     bool isChildVisible = false;
                     ArrayList TabArray = PortalSettings.DesktopTabs;
-                    DotNetNuke.Entities.Tabs.TabInfo TabInfoChild = new DotNetNuke.Entities.Tabs.TabInfo();
+                    DotNetNuke.Entities.Tabs.TabInfo TabInfoChild;
                     for (int j = 0; j < TabArray.Count; j++)
                     {
                         TabInfoChild = (DotNetNuke.Entities.Tabs.TabInfo)TabArray[j];
@@ -897,8 +897,8 @@ namespace APMENU
         /// </summary>
         public void LoadIsInstallTabController()
         {
-            DotNetNuke.Entities.Modules.ModuleController objccontroller = new DotNetNuke.Entities.Modules.ModuleController();
-            DotNetNuke.Entities.Modules.ModuleInfo objModule = objccontroller.GetModuleByDefinition(PortalSettings.PortalId, "TabController");
+            DotNetNuke.Entities.Modules.ModuleController objModuleController = new DotNetNuke.Entities.Modules.ModuleController();
+            DotNetNuke.Entities.Modules.ModuleInfo objModule = objModuleController.GetModuleByDefinition(PortalSettings.PortalId, "TabController");
             if (objModule != null)
             {
                 IsInstallTabController = true;
